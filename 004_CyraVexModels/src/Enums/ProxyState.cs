@@ -1,0 +1,9 @@
+namespace CyraVex.Models.Enums;
+
+public enum ProxyState
+{
+    Disconnected,
+    Connecting,
+    Connected,
+    Failed
+}

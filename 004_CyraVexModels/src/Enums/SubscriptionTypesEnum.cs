@@ -1,0 +1,7 @@
+namespace CyraVex.Models.Enums;
+
+public enum SubscriptionTypesEnum
+{
+    Free,
+    Premium
+}
