@@ -32,6 +32,7 @@ namespace CyraVex.API
         public const string TermsOfServiceUri = "/v2/users/terms";
         public const string CheckVersionUri = "/v2/servers/versions";
         public const string WidgetSubUrlCreateUri = "/v2/users/subUrlCreate";
+        public const string CheckInviteUri = "/v2/users/invite";
 
     }
 }

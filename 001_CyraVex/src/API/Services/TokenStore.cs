@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using CyraVex.API.Interfaces;
 using CyraVex.Services;
 using CyraVex.Services.Local;
 

@@ -55,5 +55,10 @@ namespace CyraVex.API.Providers.Endpoints
                 return await _appAPI.SendTrafficStatisticsAsync(model);
             });
         }
+
+        public async Task<DataResponseWrapper<VersionModel>> CheckVersionAsync()
+        {
+            return await CallApi(_appAPI.CheckVersionAsync);
+        }
     }
 }
