@@ -34,7 +34,7 @@ namespace CyraVex.Classes
 
                             if ((bool) isPrem)
                             {
-                                servers = new ObservableCollection<ServerViewModel>(servers.Where(x => !x.IsPremium));
+                                servers = new ObservableCollection<ServerViewModel>(servers.Where(x => x.IsPremium));
                             }
                             else
                             {

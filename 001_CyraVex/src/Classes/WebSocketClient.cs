@@ -30,6 +30,7 @@ namespace CyraVex.Classes
         public IWebProxy Proxy { get; set; }
 
         private ClientWebSocket socket { get; set; }
+        private System.Windows.Threading.DispatcherTimer timer;
 
         public WebSocketClient(string serverUrl)
         {
@@ -68,13 +69,16 @@ namespace CyraVex.Classes
             }
 
             // Polls every 15 s and raises ConnectionStateChanged on every tick while the socket is
-            // Closed, so the event can fire repeatedly.
-            var timer = new System.Windows.Threading.DispatcherTimer
+            // Closed, so the event can fire repeatedly. One timer serves every call.
+            if (timer == null)
             {
-                Interval = TimeSpan.FromSeconds(15)
-            };
-            timer.Tick += Timer_Tick;
-            timer.Start();
+                timer = new System.Windows.Threading.DispatcherTimer
+                {
+                    Interval = TimeSpan.FromSeconds(15)
+                };
+                timer.Tick += Timer_Tick;
+                timer.Start();
+            }
             await socket.ConnectAsync(new Uri(ServerUrl), CancellationToken.None);
             // Returns only after the socket leaves the Open state.
             await Receive(socket);

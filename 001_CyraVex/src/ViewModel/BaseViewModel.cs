@@ -83,7 +83,7 @@ namespace CyraVex.ViewModel
         }
 
 
-        public void ShowMyCustomMessage(string messageContent, HttpStatusCode? messageCaption)
+        public void ShowMyCustomMessage(string messageContent, HttpStatusCode? messageCaption = null)
         {
             // Posts to the UI thread so callers on background threads can use it; it returns
             // before the properties are set.

@@ -115,7 +115,7 @@ namespace CyraVex.ViewModel
         private async void OnToSocialAuthView(object obj)
         {
             await Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, () =>
-                NavigationStack.NavigateToViewModel(new SocialAuthViewModel()));
+                NavigationStack.NavigateToViewModel(new AppleAuthViewModel()));
         }
     }
 }

@@ -12,7 +12,7 @@ namespace CyraVex.ViewModel
 {
     /// <summary>
     /// Confirms an emailed code; T must match the CodeState: RegisterModel for Mail,
-    /// RecoveryPassRequestModel for RecoveryMail.
+    /// RecoveryPassRequestModel for RecoveryMail, LoginModel for Login.
     /// </summary>
     public class EnterCodeViewModel<T> : BaseViewModel
     {
@@ -110,6 +110,23 @@ namespace CyraVex.ViewModel
                             ShowMyCustomMessage($"{result.ErrorCode}, {result.ErrorMessage}");
                         }
 
+                        break;
+
+                    case CodeState.Login:
+                        LoginModel loginModel = _model as LoginModel;
+                        loginModel.code = ConfirmCode;
+
+                        var loginResult = await _authorizationAPI.ConfirmAuthorize(loginModel);
+                        if (loginResult.Success && loginResult.Data.success)
+                        {
+                            _globalService.CurrentAuthModel = loginResult.Data;
+                            await Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, () =>
+                                NavigationStack.NavigateToViewModel(new MainViewModelv2()));
+                        }
+                        else
+                        {
+                            ShowMyCustomMessage($"{loginResult.ErrorCode} : {loginResult.ErrorMessage}");
+                        }
                         break;
 
                     default:

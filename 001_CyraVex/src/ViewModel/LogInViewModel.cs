@@ -88,20 +88,20 @@ public class LogInViewModel : BaseViewModel
             }
             else
             {
-                ShowMyCustomMessage(CurrentLanguageResource["checkInputData"]);
+                ShowMyCustomMessage((string)CurrentLanguageResource["checkInputData"]);
             }
         }
         else if (string.IsNullOrEmpty(_userName) && string.IsNullOrEmpty(_password))
         {
-            ShowMyCustomMessage(CurrentLanguageResource["EmailAndPassAreEmpty"]);
+            ShowMyCustomMessage((string)CurrentLanguageResource["EmailAndPassAreEmpty"]);
         }
         else if (string.IsNullOrEmpty(_userName))
         {
-            ShowMyCustomMessage(CurrentLanguageResource["EmailIsEmpty"]);
+            ShowMyCustomMessage((string)CurrentLanguageResource["EmailIsEmpty"]);
         }
         else if (string.IsNullOrEmpty(_password))
         {
-            ShowMyCustomMessage(CurrentLanguageResource["PassIsEmpty"]);
+            ShowMyCustomMessage((string)CurrentLanguageResource["PassIsEmpty"]);
         }
 
         // Reached on every path unless Authorize throws, which would leave IsBusy true.
@@ -128,7 +128,7 @@ public class LogInViewModel : BaseViewModel
     {
         await Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, () =>
         {
-            NavigationStack.NavigateToViewModel(new SocialAuthViewModel());
+            NavigationStack.NavigateToViewModel(new AppleAuthViewModel());
         });
     }
 
