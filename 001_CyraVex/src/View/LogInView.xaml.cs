@@ -17,5 +17,13 @@ namespace CyraVex.View
             // call.
             InitializeComponent();
         }
+
+        /// <summary>
+        /// A PasswordBox cannot bind its password, so each change is handed to the view model.
+        /// </summary>
+        private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((ViewModel.LogInViewModel)DataContext).Password = ((PasswordBox)sender).Password;
+        }
     }
 }

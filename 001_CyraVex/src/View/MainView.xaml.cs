@@ -10,8 +10,6 @@ using CyraVex.Classes;
 using CyraVex.Controls;
 using CyraVex.Models;
 using CyraVex.Models.Enums;
-using CyraVex.Repository;
-using CyraVex.Repository.Interface;
 using CyraVex.ViewModel;
 
 namespace CyraVex.View;
@@ -44,6 +42,7 @@ public partial class MainView : Page
         // on the free tab.
         FreeBtn.IsChecked = true;
         DataContextChanged += MainView_DataContextChanged;
+        Loaded += (_, _) => FirstAnimationApp();
         El.Fill = new SolidColorBrush(Color.FromArgb(60, 255, 255, 255));
     }
 
