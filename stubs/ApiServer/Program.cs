@@ -1,0 +1,1 @@
+CyraVex.Stubs.ApiServer.StubApi.Create(args).Run();
