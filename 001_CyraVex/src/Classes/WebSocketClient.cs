@@ -69,7 +69,7 @@ namespace CyraVex.Classes
             }
 
             // Polls every 15 s and raises ConnectionStateChanged on every tick while the socket is
-            // Closed, so the event can fire repeatedly. One timer serves every call.
+            // Closed or Aborted, so the event can fire repeatedly. One timer serves every call.
             if (timer == null)
             {
                 timer = new System.Windows.Threading.DispatcherTimer
@@ -85,7 +85,7 @@ namespace CyraVex.Classes
         }
         private void Timer_Tick(object sender, EventArgs e)
         {
-            if (socket?.State == WebSocketState.Closed)
+            if (socket?.State is WebSocketState.Closed or WebSocketState.Aborted)
             {
                 ConnectionStateChanged?.Invoke(this, socket.State);
             }

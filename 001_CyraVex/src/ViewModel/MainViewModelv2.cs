@@ -34,6 +34,7 @@ public class MainViewModelv2 : BaseViewModel, IConnection
     private readonly WebSocketClient _webSocketClient = new(ApiConstants.BaseSocketUri);
     private bool _isShown;
     private bool _isListening;
+    private bool _isSwitching;
     private ServerViewModel? _connectedServer;
     private bool _serverAccepted;
     private DateTime _connectedAt;
@@ -43,7 +44,7 @@ public class MainViewModelv2 : BaseViewModel, IConnection
     {
         MessageBoxVisibility = Visibility.Collapsed;
         _progressTimer.Tick += ProgressTimer_Tick;
-        _connectTimer.Tick += (_, _) => ConnectTime = (DateTime.Now - _connectedAt).ToString(@"hh\:mm\:ss");
+        _connectTimer.Tick += (_, _) => ConnectTime = FormatTime(DateTime.Now - _connectedAt);
         _trafficTimer.Tick += TrafficTimer_Tick;
         _webSocketClient.NotificationReceived += (_, e) => ShowMyCustomMessage(e.Notification.Data);
         // A closed socket listens again while the page is shown.
@@ -97,7 +98,7 @@ public class MainViewModelv2 : BaseViewModel, IConnection
         set => SetField(ref _connectProgress, value);
     }
 
-    private string _connectTime = "00:00:00";
+    private string _connectTime = FormatTime(TimeSpan.Zero);
     public string ConnectTime
     {
         get => _connectTime;
@@ -228,26 +229,50 @@ public class MainViewModelv2 : BaseViewModel, IConnection
     }
 
     /// <summary>
-    /// The connect toggle: connects from Disconnected or Failed, disconnects from Connected.
+    /// The connect toggle: connects from Disconnected or Failed, disconnects from Connected. A
+    /// toggle that comes while another runs (a double click, a logout) is ignored.
     /// </summary>
     public async void OnConnect()
     {
-        if (ProxyState == ProxyState.Connected)
+        await SwitchAsync(async () =>
         {
-            await DisconnectAsync();
-        }
-        else if (ProxyState != ProxyState.Connecting)
-        {
-            await ConnectAsync();
-        }
+            if (ProxyState == ProxyState.Connected)
+            {
+                await DisconnectAsync();
+            }
+            else if (ProxyState != ProxyState.Connecting)
+            {
+                await ConnectAsync();
+            }
+        });
     }
 
     public async Task ReconnectIfNeededAsync()
     {
-        if (ProxyState == ProxyState.Connected)
+        if (ProxyState == ProxyState.Connected && SelectedServer?.Id != _connectedServer?.Id)
         {
-            await DisconnectAsync();
-            await ConnectAsync();
+            await SwitchAsync(async () =>
+            {
+                await DisconnectAsync();
+                await ConnectAsync();
+            });
+        }
+    }
+
+    private async Task SwitchAsync(Func<Task> change)
+    {
+        if (_isSwitching)
+        {
+            return;
+        }
+        _isSwitching = true;
+        try
+        {
+            await change();
+        }
+        finally
+        {
+            _isSwitching = false;
         }
     }
 
@@ -319,7 +344,7 @@ public class MainViewModelv2 : BaseViewModel, IConnection
             ShowMyCustomMessage(result.ErrorMessage, result.StatusCode);
         }
         ConnectProgress = 0;
-        ConnectTime = "00:00:00";
+        ConnectTime = FormatTime(TimeSpan.Zero);
         ProxyState = ProxyState.Disconnected;
     }
 
@@ -327,7 +352,7 @@ public class MainViewModelv2 : BaseViewModel, IConnection
     {
         if (!await SendTrafficAsync() && ProxyState == ProxyState.Connected)
         {
-            await DisconnectAsync();
+            await SwitchAsync(DisconnectAsync);
             LimitReachedVisibility = Visibility.Visible;
         }
     }
@@ -339,16 +364,24 @@ public class MainViewModelv2 : BaseViewModel, IConnection
     private async Task<bool> SendTrafficAsync()
     {
         long bytes = NetworkBytes();
-        var result = await _applicationApiProvider.SendTrafficStatisticsAsync(new TrafficRequestModel { traffic = bytes - _reportedBytes });
+        long traffic = bytes - _reportedBytes;
+        // Counted as reported before the call, so a report that overlaps this one can't send them again.
+        _reportedBytes = bytes;
+        var result = await _applicationApiProvider.SendTrafficStatisticsAsync(new TrafficRequestModel { traffic = traffic });
         if (!result.Success)
         {
+            _reportedBytes -= traffic;
             logger.Log(LogLevel.ERROR, $"{result.ErrorCode} - {result.ErrorMessage}");
             return true;
         }
-        _reportedBytes = bytes;
         TrafficLimit = result.Data.limit;
         TrafficRemaining = result.Data.remaining;
         return result.Data.remaining > 0;
+    }
+
+    private static string FormatTime(TimeSpan time)
+    {
+        return $"{(int)time.TotalHours:00}:{time.Minutes:00}:{time.Seconds:00}";
     }
 
     /// <summary>
