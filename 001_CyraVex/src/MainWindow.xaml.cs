@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls.Primitives;
-using System.Windows.Input;
 
 namespace CyraVex;
 
@@ -27,10 +26,5 @@ public partial class MainWindow : Window
                 WindowState = WindowState.Minimized;
                 break;
         }
-    }
-
-    private void Window_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
-    {
-        DragMove();
     }
 }

@@ -33,6 +33,7 @@ public class NavigationService : IUINavigationService
 
     private readonly Frame _frame;
     private readonly Stack<Page> _history = new();
+    private Page? _current;
 
     public NavigationService(Frame frame)
     {
@@ -61,7 +62,8 @@ public class NavigationService : IUINavigationService
 
     private void Show(Page page)
     {
-        ((_frame.Content as Page)?.DataContext as BaseViewModel)?.OnDisAppearing();
+        (_current?.DataContext as BaseViewModel)?.OnDisAppearing();
+        _current = page;
         _frame.Content = page;
         (page.DataContext as BaseViewModel)?.OnAppearing();
     }

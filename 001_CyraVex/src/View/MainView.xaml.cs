@@ -264,9 +264,7 @@ public partial class MainView : Page
         {
             moveEllipseTop,
             moveImage,
-            visibilityToolbarItems,
             visibilityMenuToolbar,
-            visibilityMYVPN,
             visibilityConnectToVPN,
             visibilityProtectGio,
             visibilityShareBtn,

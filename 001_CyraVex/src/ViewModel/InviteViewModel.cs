@@ -111,7 +111,7 @@ public class InviteViewModel : BaseViewModel
 
                     await Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, () =>
                     {
-                        NavigationStack.NavigateToViewModel(new MainViewModelv2());
+                        NavigationStack.NavigateBack();
                     });
                 }
             }
@@ -154,7 +154,7 @@ public class InviteViewModel : BaseViewModel
     {
         await Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, () =>
         {
-            NavigationStack.NavigateToViewModel(new MainViewModelv2());
+            NavigationStack.NavigateBack();
         });
     }
 
