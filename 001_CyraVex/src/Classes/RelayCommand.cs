@@ -4,24 +4,23 @@ using System.Windows.Input;
 namespace CyraVex.Classes
 {
     /// <summary>
-    /// ICommand wrapper for a synchronous delegate, the counterpart of AsyncRelayCommand.
+    /// ICommand wrapper for a synchronous delegate, the counterpart of AsyncRelayCommand; always
+    /// enabled.
     /// </summary>
     public class RelayCommand : ICommand
     {
         private readonly Action<object> execute;
-        private readonly Func<bool> canExecute;
 
-        public RelayCommand(Action<object> execute, Func<bool> canExecute = null)
+        public RelayCommand(Action<object> execute)
         {
             this.execute = execute;
-            this.canExecute = canExecute;
         }
 
         public event EventHandler CanExecuteChanged;
 
         public bool CanExecute(object parameter)
         {
-            return canExecute == null || canExecute();
+            return true;
         }
 
         public void Execute(object parameter)
