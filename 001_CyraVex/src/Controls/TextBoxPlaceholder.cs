@@ -29,10 +29,15 @@ public class TextBoxPlaceholder : TextBox
     }
 
     /// <summary>
-    /// While empty, the background is a picture of the placeholder over the box's own background.
+    /// While empty, the background is a picture of the placeholder over the box's own background,
+    /// recorded once the box is loaded and its style applies.
     /// </summary>
     private void UpdatePlaceholder()
     {
+        if (!IsLoaded)
+        {
+            return;
+        }
         if (_background == null)
         {
             _background = Background ?? Brushes.Transparent;
