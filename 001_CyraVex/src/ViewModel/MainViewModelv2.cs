@@ -31,7 +31,7 @@ public class MainViewModelv2 : BaseViewModel, IConnection
     private readonly DispatcherTimer _progressTimer = new() { Interval = TimeSpan.FromMilliseconds(30) };
     private readonly DispatcherTimer _connectTimer = new() { Interval = TimeSpan.FromSeconds(1) };
     private readonly DispatcherTimer _trafficTimer = new() { Interval = TimeSpan.FromMinutes(1) };
-    private readonly WebSocketClient _webSocketClient = new(ApiConstants.BaseSocketUri);
+    private readonly WebSocketClient _webSocketClient = new(Environment.GetEnvironmentVariable("CYRAVEX_SOCKET_URL") ?? ApiConstants.BaseSocketUri);
     private bool _isShown;
     private bool _isListening;
     private bool _isSwitching;
@@ -330,6 +330,8 @@ public class MainViewModelv2 : BaseViewModel, IConnection
             _connectTimer.Start();
             _trafficTimer.Start();
             ProxyState = ProxyState.Connected;
+            // The first report sets the traffic bar at once.
+            TrafficTimer_Tick(this, EventArgs.Empty);
         }
     }
 
