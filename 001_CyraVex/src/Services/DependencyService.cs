@@ -16,11 +16,17 @@ public static class DependencyService
     public static UnityContainer Container { get; } = new UnityContainer();
 
     /// <summary>
+    /// The API base address the services were registered with.
+    /// </summary>
+    public static string ApiBaseAddress { get; private set; } = string.Empty;
+
+    /// <summary>
     /// Registers the services that need no window, each as a single instance, with the API at the
     /// given base address. The start and the tests both call it.
     /// </summary>
     public static void RegisterServices(string apiBaseAddress)
     {
+        ApiBaseAddress = apiBaseAddress;
         Container.RegisterInstance(new GlobalService());
         Container.RegisterInstance<ITokenStore>(new TokenStore());
         Container.RegisterInstance<ITokenProvider>(new TokenProvider());

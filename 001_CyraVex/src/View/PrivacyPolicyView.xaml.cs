@@ -1,3 +1,5 @@
+using CyraVex.API;
+using CyraVex.Services;
 using Microsoft.Web.WebView2.Core;
 using System;
 using System.IO;
@@ -37,7 +39,7 @@ public partial class PrivacyPolicyView: Page
         // Subscribed before Source is set, so the first navigation's completion is caught.
         webView.NavigationCompleted += WebView_NavigationCompleted;
 
-        webView.Source = new Uri("https://api.vpnprovider.example/v2/users/privacy");
+        webView.Source = new Uri(new Uri(DependencyService.ApiBaseAddress), ApiConstants.PrivacyPolicyUri);
     }
 
     private void WebView_NavigationCompleted(object? sender, CoreWebView2NavigationCompletedEventArgs e)
