@@ -2,7 +2,8 @@
 // serving every path the program calls, with its state in memory and its servers, invite codes and
 // first users in data.json. A code that the service would e-mail is printed on the console instead.
 // Settings: TokenLifetime (access tokens expire after it, default 00:15:00), TrafficLimit (bytes per
-// user, default 1 GiB) and Version (what the version check reports, default 1.0.0).
+// user, default 1 GiB) and Version (what the version check reports, default 1.0.0). It serves the
+// privacy page and, at /socket, the notification socket (Program.cs sends each console line to it).
 using CyraVex.API;
 using CyraVex.Models;
 using CyraVex.Models.Models.V2;
@@ -21,8 +22,22 @@ public static class StubApi
             long.Parse(config["TrafficLimit"] ?? "1073741824"),
             config["Version"] ?? "1.0.0",
             Path.Combine(AppContext.BaseDirectory, "data.json")));
+        builder.Services.AddSingleton<Notices>();
         var app = builder.Build();
         var store = app.Services.GetRequiredService<Store>();
+
+        app.UseWebSockets();
+        app.Map("/socket", async (HttpContext context, Notices notices) =>
+        {
+            if (!context.WebSockets.IsWebSocketRequest)
+                return Results.BadRequest();
+            await notices.KeepAsync(await context.WebSockets.AcceptWebSocketAsync());
+            return Results.Empty;
+        });
+        app.MapGet(ApiConstants.PrivacyPolicyUri, () => Results.Content(
+            "<!DOCTYPE html><html><head><title>Privacy policy</title></head><body><h1>Privacy policy</h1>" +
+            "<p>The service keeps your e-mail address and the traffic you use, and nothing of what you send.</p></body></html>",
+            "text/html"));
 
         // Every handler runs under the store's lock.
         void Post<T>(string path, Func<T, HttpRequest, IResult> handle) =>

@@ -1,0 +1,47 @@
+using System.Collections.Concurrent;
+using System.Net.WebSockets;
+using System.Text;
+
+namespace CyraVex.Stubs.ApiServer;
+
+/// <summary>
+/// The open notification sockets; a notice goes to each as one text message.
+/// </summary>
+public class Notices
+{
+    private readonly ConcurrentDictionary<WebSocket, bool> _sockets = new();
+
+    /// <summary>
+    /// Holds the socket until its client closes it.
+    /// </summary>
+    public async Task KeepAsync(WebSocket socket)
+    {
+        _sockets[socket] = true;
+        var buffer = new byte[1024];
+        try
+        {
+            while (socket.State == WebSocketState.Open && (await socket.ReceiveAsync(buffer, CancellationToken.None)).MessageType != WebSocketMessageType.Close)
+            {
+            }
+        }
+        catch (WebSocketException)
+        {
+        }
+        _sockets.TryRemove(socket, out _);
+    }
+
+    public async Task SendAsync(string notice)
+    {
+        foreach (var socket in _sockets.Keys)
+        {
+            try
+            {
+                await socket.SendAsync(Encoding.UTF8.GetBytes(notice), WebSocketMessageType.Text, true, CancellationToken.None);
+            }
+            catch (Exception e) when (e is WebSocketException or ObjectDisposedException)
+            {
+                _sockets.TryRemove(socket, out _);
+            }
+        }
+    }
+}
