@@ -32,11 +32,12 @@ public class Notices
 
     public async Task SendAsync(string notice)
     {
+        var message = Encoding.UTF8.GetBytes(notice);
         foreach (var socket in _sockets.Keys)
         {
             try
             {
-                await socket.SendAsync(Encoding.UTF8.GetBytes(notice), WebSocketMessageType.Text, true, CancellationToken.None);
+                await socket.SendAsync(message, WebSocketMessageType.Text, true, CancellationToken.None);
             }
             catch (Exception e) when (e is WebSocketException or ObjectDisposedException)
             {
