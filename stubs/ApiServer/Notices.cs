@@ -12,7 +12,7 @@ public class Notices
     private readonly ConcurrentDictionary<WebSocket, bool> _sockets = new();
 
     /// <summary>
-    /// Holds the socket until its client closes it.
+    /// Holds the socket until its client closes it, and then closes it too.
     /// </summary>
     public async Task KeepAsync(WebSocket socket)
     {
@@ -22,6 +22,11 @@ public class Notices
         {
             while (socket.State == WebSocketState.Open && (await socket.ReceiveAsync(buffer, CancellationToken.None)).MessageType != WebSocketMessageType.Close)
             {
+            }
+            // Answers the client's close with the same status, completing the handshake.
+            if (socket.State == WebSocketState.CloseReceived)
+            {
+                await socket.CloseOutputAsync(socket.CloseStatus ?? WebSocketCloseStatus.NormalClosure, socket.CloseStatusDescription, CancellationToken.None);
             }
         }
         catch (WebSocketException)
