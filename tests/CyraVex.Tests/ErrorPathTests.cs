@@ -2,6 +2,7 @@ using System.Net;
 using CyraVex.API.Interfaces;
 using CyraVex.API.Providers.Endpoints;
 using CyraVex.Models.V2;
+using CyraVex.Services;
 using Xunit;
 using static CyraVex.Tests.StubApiFixture;
 
@@ -33,6 +34,20 @@ public class ErrorPathTests(StubApiFixture api)
         Assert.Equal(0, result.ErrorCode);
         Assert.Null(result.StatusCode);
         Assert.False(string.IsNullOrEmpty(result.ErrorMessage));
+    }
+
+    [Fact]
+    public async Task RefusalWithoutAnErrorBodyBecomesAnErrorWrapper()
+    {
+        // The stand-in answers a path it does not serve with 404 and an empty body.
+        var elsewhere = DependencyService.ApiBaseAddress + "/elsewhere";
+
+        var refresh = await new RefreshAuthorizationApiProvider(elsewhere).RefreshCurrentTokenAsync("unknown");
+        var call = await new ApplicationApiProvider(elsewhere).GetServerListAsync();
+
+        Assert.False(refresh.Success || call.Success);
+        Assert.Equal(HttpStatusCode.NotFound, refresh.StatusCode);
+        Assert.Equal(HttpStatusCode.NotFound, call.StatusCode);
     }
 
     [Fact]

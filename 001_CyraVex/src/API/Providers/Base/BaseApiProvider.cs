@@ -22,8 +22,10 @@ namespace CyraVex.API.Providers.Base
             }
             catch (ApiException ex) when ((int)ex.StatusCode >= 400 && (int)ex.StatusCode <= 499)
             {
-                var model = JsonConvert.DeserializeObject<ErrorModel>(ex.Content);
-                return DataResponseWrapper<T>.Error(model.error, model.errorCode, ex.StatusCode);
+                // An empty or non-JSON body has no ErrorModel: the status's own message stands in.
+                ErrorModel? model = null;
+                try { model = JsonConvert.DeserializeObject<ErrorModel>(ex.Content ?? string.Empty); } catch (JsonException) { }
+                return DataResponseWrapper<T>.Error(model?.error ?? ex.Message, model?.errorCode ?? 0, ex.StatusCode);
             }
             catch (ApiException ex)
             {
