@@ -15,6 +15,10 @@ public partial class OnboardingView : Page
     /// for sign-in instead of advancing.
     /// </summary>
     private bool isLastSlide = false;
+    /// <summary>
+    /// Where the indicator's last animation ends, so a click during it steps on from there.
+    /// </summary>
+    private Thickness sliderTargetMargin = new Thickness(0);
     public OnboardingView() => InitializeComponent();
 
     private void NextButton_Click(object sender, RoutedEventArgs e)
@@ -35,7 +39,7 @@ public partial class OnboardingView : Page
         var slideOutAnimation = new ThicknessAnimation
         {
             From = new Thickness(0),
-            To = new Thickness(-currentContent!.ActualWidth),
+            To = new Thickness(-currentContent!.ActualWidth, 0, 0, 0),
             Duration = TimeSpan.FromSeconds(0.15)
         };
         // Outgoing slide moves left by its own width while the incoming one enters from the right
@@ -128,7 +132,7 @@ public partial class OnboardingView : Page
         var slideOutAnimation = new ThicknessAnimation
         {
             From = new Thickness(0),
-            To = new Thickness(-currentContent!.ActualWidth),
+            To = new Thickness(-currentContent!.ActualWidth, 0, 0, 0),
             Duration = TimeSpan.FromSeconds(0.15)
         };
         currentContent.BeginAnimation(FrameworkElement.MarginProperty, slideOutAnimation);
@@ -174,8 +178,8 @@ public partial class OnboardingView : Page
         AnimateSliderMargin(toLastFrame: true);
     }
     /// <summary>
-    /// Steps the indicator through three positions, 0, 30 and 60, one per click; any other margin,
-    /// including 60, leaves it unchanged.
+    /// Steps the indicator through three positions, 0, 30 and 60, one per click; once bound for 60
+    /// it stays.
     /// </summary>
     private void AnimateSliderMargin(bool toLastFrame = false)
     {
@@ -187,13 +191,13 @@ public partial class OnboardingView : Page
             // Fixed target margin for last frame
             targetMargin = new Thickness(60, 0, 0, 0);
         }
-        else if (sliderVer2.Margin == new Thickness(0))
+        else if (sliderTargetMargin == new Thickness(0))
         {
-            // Equality is exact, so a margin caught mid-animation by a quick second click matches
-            // none of the branches and is not advanced.
+            // Compared with the last target, not the animated margin, so a quick second click
+            // still advances the indicator.
             targetMargin = new Thickness(30, 0, 0, 0);
         }
-        else if (sliderVer2.Margin == new Thickness(30, 0, 0, 0))
+        else if (sliderTargetMargin == new Thickness(30, 0, 0, 0))
         {
             targetMargin = new Thickness(60, 0, 0, 0);
         }
@@ -203,6 +207,7 @@ public partial class OnboardingView : Page
             return;
         }
 
+        sliderTargetMargin = targetMargin;
         var animation = new ThicknessAnimation
         {
             From = currentMargin,

@@ -70,8 +70,6 @@ namespace CyraVex.ViewModel
                             // After confirmation the user is signed in straight away with the same
                             // credentials.
                             var authorizeResult = await _authorizationAPI.Authorize(model);
-                            // If the call succeeds but the reply's success is false, no message is
-                            // shown.
                             if (authorizeResult.Success && authorizeResult.Data.success)
                             {
                                 _globalService.CurrentAuthModel = authorizeResult.Data;
@@ -85,6 +83,10 @@ namespace CyraVex.ViewModel
                             else if (!authorizeResult.Success)
                             {
                                 ShowMyCustomMessage($"{authorizeResult.ErrorCode} : {authorizeResult.ErrorMessage}");
+                            }
+                            else
+                            {
+                                ShowMyCustomMessage((string)CurrentLanguageResource["checkInputData"]);
                             }
                         }
                         else

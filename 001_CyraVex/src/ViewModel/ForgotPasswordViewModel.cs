@@ -25,6 +25,10 @@ namespace CyraVex.ViewModel
         private readonly Regex _emailRegex = new Regex(_validationEmailPattern);
 
         private string _userEmail;
+        /// <summary>
+        /// The address the recovery code was mailed to.
+        /// </summary>
+        private string _requestedEmail;
         public string UserEmail
         {
             get => _userEmail;
@@ -67,6 +71,7 @@ namespace CyraVex.ViewModel
                 if (result.Success && result.Data.success)
                 {
                     // Shows the prompt that leads to NavigateToEnterCodeViewCommand.
+                    _requestedEmail = model.email;
                     SendRecoveryEmailVisibility = Visibility.Visible;
                 }
                 else
@@ -82,8 +87,8 @@ namespace CyraVex.ViewModel
         }
 
         /// <summary>
-        /// Builds a fresh model from the current UserEmail, so editing the field after the request
-        /// changes the address sent with the code.
+        /// Builds a fresh model with the address the code was mailed to, whatever the field holds
+        /// now.
         /// </summary>
         private async void OnSendRecoveryEmailView(object obj)
         {
@@ -91,7 +96,7 @@ namespace CyraVex.ViewModel
             {
                 NavigationStack.NavigateToViewModel(new EnterCodeViewModel<RecoveryPassRequestModel>(new RecoveryPassRequestModel()
                 {
-                    email = _userEmail
+                    email = _requestedEmail
                 }, CodeState.RecoveryMail));
             });
             // Runs after the navigation has been queued and awaited, resetting the prompt in case

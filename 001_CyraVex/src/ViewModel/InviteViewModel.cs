@@ -120,13 +120,14 @@ public class InviteViewModel : BaseViewModel
                 InviteMessage = "Invalid code";
             }
 
-            // Reached on success and on an empty code; if an exception is thrown, IsBusy stays
-            // true because the catch does not reset it.
+            // Reached on success and on an empty code; the catch resets IsBusy itself.
             IsBusy = false;
         }
         catch (Exception e)
         {
             _logger.Log(LogLevel.ERROR, "Message: " + e.Message + "; StackTrace: " + e.StackTrace);
+            ShowMyCustomMessage(e.Message);
+            IsBusy = false;
         }
     }
 
