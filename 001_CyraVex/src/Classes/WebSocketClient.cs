@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Security;
 using System.Net.WebSockets;
@@ -52,8 +53,10 @@ namespace CyraVex.Classes
 
         public async Task ListenAsync()
         {
-            // A new socket is created on every call. Its options must be set before ConnectAsync,
-            // because ClientWebSocket rejects changes after connecting.
+            // A new socket is created on every call, and the previous one, no longer open, is
+            // released. Its options must be set before ConnectAsync, because ClientWebSocket
+            // rejects changes after connecting.
+            socket?.Dispose();
             socket = new ClientWebSocket();
             socket.Options.SetRequestHeader("key", "YOUR_SOCKET_KEY");
             socket.Options.SetRequestHeader("fingerprint", _globalService.FingerPrint);
@@ -94,6 +97,7 @@ namespace CyraVex.Classes
         private async Task Receive(ClientWebSocket socket)
         {
             byte[] buffer = new byte[8192];
+            var message = new MemoryStream();
             while (socket.State == WebSocketState.Open)
             {
                 var received = await socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
@@ -104,17 +108,23 @@ namespace CyraVex.Classes
                 }
                 else
                 {
-                    // Decodes the whole 8192-byte buffer and trims the trailing zero bytes.
-                    string str = Encoding.ASCII.GetString(buffer)
+                    // A message longer than the buffer comes in parts, collected until its end;
+                    // then its bytes are decoded as UTF-8 and the trailing zero bytes trimmed.
+                    message.Write(buffer, 0, received.Count);
+                    if (!received.EndOfMessage)
+                    {
+                        continue;
+                    }
+                    string str = Encoding.UTF8.GetString(message.ToArray())
                         .TrimEnd('\0');
+                    message.SetLength(0);
 
                     NotificationReceived?.Invoke(this, new WebSocketClientNotificationEventArgs(new WebSocketClientNotification()
                     {
                         Data = str
                     }));
 
-                    // Zeroing the buffer keeps bytes from a longer earlier message out of the
-                    // next, shorter one.
+                    // Zeroing the buffer leaves nothing of the handled message in it.
                     Array.Clear(buffer, 0, buffer.Length);
 
                 }
