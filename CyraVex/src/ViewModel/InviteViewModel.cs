@@ -55,7 +55,7 @@ public class InviteViewModel : BaseViewModel
         set => SetField(ref _currentVersion, value);
     }
 
-    #region tsrt
+    #region methods
 
     private async void CheckInvite(object obj)
     {

@@ -44,7 +44,7 @@ public class LogInViewModel : BaseViewModel
 
     #endregion
 
-    #region tsrt
+    #region methods
     private async Task OnLoginAsync()
     {
         IsBusy = true;
@@ -144,7 +144,7 @@ public class LogInViewModel : BaseViewModel
     private GlobalService _globalService => DependencyService.Container.Resolve<GlobalService>();
     #endregion
 
-    #region commands\
+    #region commands
 
     private RelayCommand? _toCreateAccountViewCommand;
     public RelayCommand ToCreateAccountViewCommand

@@ -166,7 +166,7 @@ public class MainViewModelv2 : BaseViewModel, IConnection
         }
     }
 
-    #region tsrt
+    #region methods
 
     private async void Listen()
     {
