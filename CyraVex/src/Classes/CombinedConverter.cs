@@ -25,11 +25,11 @@ namespace CyraVex.Classes
                     var isPrem = values[1];
                     if(isPrem is bool)
                     {
-                        var isPremStr = values[2] as string;
+                        var searchText = values[2] as string;
 
                         // A null search text yields an empty list; an empty string skips only the
                         // country filter.
-                        if (isPremStr != null)
+                        if (searchText != null)
                         {
 
                             if ((bool) isPrem)
@@ -41,9 +41,9 @@ namespace CyraVex.Classes
                                 servers = new ObservableCollection<ServerViewModel>(servers.Where(x => !x.IsPremium));
                             }
 
-                            if (!string.IsNullOrEmpty(isPremStr))
+                            if (!string.IsNullOrEmpty(searchText))
                             {
-                                string searchTextLower = isPremStr.ToLower();
+                                string searchTextLower = searchText.ToLower();
                                 servers = new ObservableCollection<ServerViewModel>(servers.Where(x =>
                                     x.CountryServer.ToLower().Contains(searchTextLower)));
                             }

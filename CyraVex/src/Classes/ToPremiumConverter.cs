@@ -23,11 +23,11 @@ namespace CyraVex.Classes
                     var isPrem = values[1];
                     if(isPrem is bool)
                     {
-                        var isPremStr = values[2] as string;
+                        var searchText = values[2] as string;
 
                         // A null search text returns an empty list, but an empty string passes and
                         // only skips the country filter.
-                        if (isPremStr != null)
+                        if (searchText != null)
                         {
 
                             // True keeps only premium servers and false only non-premium ones.
@@ -42,11 +42,11 @@ namespace CyraVex.Classes
                                 servers = new ObservableCollection<ServerViewModel>(servers.Where(x => !x.IsPremium));
                             }
 
-                            if (!string.IsNullOrEmpty(isPremStr))
+                            if (!string.IsNullOrEmpty(searchText))
                             {
                                 // Case-insensitive substring match on the country, e.g. "ger"
                                 // matches "Germany".
-                                string searchTextLower = isPremStr.ToLower();
+                                string searchTextLower = searchText.ToLower();
                                 servers = new ObservableCollection<ServerViewModel>(servers.Where(x =>
                                     x.CountryServer.ToLower().Contains(searchTextLower)));
                             }
