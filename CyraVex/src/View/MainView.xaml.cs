@@ -43,7 +43,7 @@ public partial class MainView : Page
         FreeBtn.IsChecked = true;
         DataContextChanged += MainView_DataContextChanged;
         Loaded += (_, _) => FirstAnimationApp();
-        El.Fill = new SolidColorBrush(Color.FromArgb(60, 255, 255, 255));
+        El.Fill = new SolidColorBrush(Color.FromArgb(from_a, from_r, from_g, from_b));
     }
 
     private void MainView_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
@@ -153,7 +153,7 @@ public partial class MainView : Page
             EasingFunction = new BackEase(),
             FillBehavior = FillBehavior.HoldEnd
         };
-        var visibilityMenuToolbar = new DoubleAnimation
+        var visibilityCurrentState = new DoubleAnimation
         {
             To = 0.5,
             From = 0,
@@ -177,7 +177,15 @@ public partial class MainView : Page
             Duration = TimeSpan.FromSeconds(1),
             FillBehavior = FillBehavior.HoldEnd
         };
-        var visibilityProtectGio = new DoubleAnimation
+        var visibilityCurrentVersion = new DoubleAnimation
+        {
+            To = 0.5,
+            From = 0,
+            BeginTime = TimeSpan.FromSeconds(2),
+            Duration = TimeSpan.FromSeconds(1),
+            FillBehavior = FillBehavior.HoldEnd
+        };
+        var visibilitySupportChat = new DoubleAnimation
         {
             To = 0.5,
             From = 0,
@@ -187,13 +195,13 @@ public partial class MainView : Page
         };
         var visibilityShareBtn = new DoubleAnimation
         {
-            To = 0.5,
+            To = 1,
             From = 0,
             BeginTime = TimeSpan.FromSeconds(2),
             Duration = TimeSpan.FromSeconds(1),
             FillBehavior = FillBehavior.HoldEnd
         };
-        var visibilityPanel = new DoubleAnimation
+        var visibilityMenuBtn = new DoubleAnimation
         {
             To = 1,
             From = 0,
@@ -202,14 +210,6 @@ public partial class MainView : Page
             FillBehavior = FillBehavior.HoldEnd
         };
         var visibilityServerBtn = new DoubleAnimation
-        {
-            To = 1,
-            From = 0,
-            BeginTime = TimeSpan.FromSeconds(2),
-            Duration = TimeSpan.FromSeconds(1),
-            FillBehavior = FillBehavior.HoldEnd
-        };
-        var visibilityTimeToConnect = new DoubleAnimation
         {
             To = 1,
             From = 0,
@@ -235,26 +235,26 @@ public partial class MainView : Page
         };
         Storyboard.SetTarget(moveEllipseTop, ellipse);
         Storyboard.SetTarget(moveImage, im_VPNS);
-        Storyboard.SetTarget(visibilityMenuToolbar, CurrentState);
+        Storyboard.SetTarget(visibilityCurrentState, CurrentState);
         Storyboard.SetTarget(visibilityConnectToVPN, ConnectBtn);
-        Storyboard.SetTarget(visibilityProtectGio, currentVersion);
-        Storyboard.SetTarget(visibilityShareBtn, supportChat);
-        Storyboard.SetTarget(visibilityPanel, shareBtn);
-        Storyboard.SetTarget(visibilityServerBtn, Tg_Btn);
-        Storyboard.SetTarget(visibilityTimeToConnect, Server_Btn);
+        Storyboard.SetTarget(visibilityCurrentVersion, currentVersion);
+        Storyboard.SetTarget(visibilitySupportChat, supportChat);
+        Storyboard.SetTarget(visibilityShareBtn, shareBtn);
+        Storyboard.SetTarget(visibilityMenuBtn, Tg_Btn);
+        Storyboard.SetTarget(visibilityServerBtn, Server_Btn);
         Storyboard.SetTarget(visibilityTime, ConnectTime_txt);
         Storyboard.SetTarget(visibilityTimeValue, ConnectTimeValue_txt);
         Storyboard.SetTargetProperty(moveImage, new PropertyPath("Margin"));
         Storyboard.SetTargetProperty(moveEllipseTop, new PropertyPath("Margin"));
         Storyboard.SetTargetProperty(visibilityToolbarItems, new PropertyPath("Opacity"));
-        Storyboard.SetTargetProperty(visibilityMenuToolbar, new PropertyPath("Opacity"));
+        Storyboard.SetTargetProperty(visibilityCurrentState, new PropertyPath("Opacity"));
         Storyboard.SetTargetProperty(visibilityMYVPN, new PropertyPath("Opacity"));
         Storyboard.SetTargetProperty(visibilityConnectToVPN, new PropertyPath("Opacity"));
-        Storyboard.SetTargetProperty(visibilityProtectGio, new PropertyPath("Opacity"));
+        Storyboard.SetTargetProperty(visibilityCurrentVersion, new PropertyPath("Opacity"));
+        Storyboard.SetTargetProperty(visibilitySupportChat, new PropertyPath("Opacity"));
         Storyboard.SetTargetProperty(visibilityShareBtn, new PropertyPath("Opacity"));
-        Storyboard.SetTargetProperty(visibilityPanel, new PropertyPath("Opacity"));
+        Storyboard.SetTargetProperty(visibilityMenuBtn, new PropertyPath("Opacity"));
         Storyboard.SetTargetProperty(visibilityServerBtn, new PropertyPath("Opacity"));
-        Storyboard.SetTargetProperty(visibilityTimeToConnect, new PropertyPath("Opacity"));
         Storyboard.SetTargetProperty(visibilityTime, new PropertyPath("Opacity"));
         Storyboard.SetTargetProperty(visibilityTimeValue, new PropertyPath("Opacity"));
         // All timelines share one storyboard, so one Begin call starts them in step with their own
@@ -264,13 +264,13 @@ public partial class MainView : Page
         {
             moveEllipseTop,
             moveImage,
-            visibilityMenuToolbar,
+            visibilityCurrentState,
             visibilityConnectToVPN,
-            visibilityProtectGio,
+            visibilityCurrentVersion,
+            visibilitySupportChat,
             visibilityShareBtn,
-            visibilityPanel,
+            visibilityMenuBtn,
             visibilityServerBtn,
-            visibilityTimeToConnect,
             visibilityTime,
             visibilityTimeValue
         };
@@ -304,7 +304,7 @@ public partial class MainView : Page
         // The link goes to the clipboard before the notice shows.
         Clipboard.SetDataObject("https://vpn-app.example/");
         // Height, not opacity, is animated: the notice slides open from 0 to 30 in 0.2 s.
-        DoubleAnimation Hopacity = new DoubleAnimation
+        DoubleAnimation expandNotice = new DoubleAnimation
         {
             To = 30,
             From = 0,
@@ -316,7 +316,7 @@ public partial class MainView : Page
         // This starts at 3 s and comes later in the same storyboard, so it takes over Height and
         // collapses the notice. The notice therefore stays visible for about 2.8 s. A new click
         // starts a new storyboard from height 0.
-        DoubleAnimation opacity = new DoubleAnimation
+        DoubleAnimation collapseNotice = new DoubleAnimation
         {
             To = 0,
             From = 30,
@@ -324,15 +324,15 @@ public partial class MainView : Page
             Duration = TimeSpan.FromSeconds(0.2),
             FillBehavior = FillBehavior.HoldEnd
         };
-        Storyboard.SetTarget(Hopacity, notificationContainer);
-        Storyboard.SetTarget(opacity, notificationContainer);
-        Storyboard.SetTargetProperty(Hopacity, new PropertyPath("Height"));
-        Storyboard.SetTargetProperty(opacity, new PropertyPath("Height"));
+        Storyboard.SetTarget(expandNotice, notificationContainer);
+        Storyboard.SetTarget(collapseNotice, notificationContainer);
+        Storyboard.SetTargetProperty(expandNotice, new PropertyPath("Height"));
+        Storyboard.SetTargetProperty(collapseNotice, new PropertyPath("Height"));
         Storyboard story = new Storyboard();
         story.Children = new TimelineCollection
         {
-            Hopacity,
-            opacity,
+            expandNotice,
+            collapseNotice,
         };
         story.Begin();
     }
