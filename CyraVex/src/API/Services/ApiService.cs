@@ -18,16 +18,13 @@ namespace CyraVex.API.Services
                 createClient = (HttpMessageHandler messageHandler) => RestService.For<T>(new HttpClient(messageHandler) { BaseAddress = new Uri(apiBaseAddress) }, new RefitSettings());
         }
 
-        private T Instance { get; set; }
-
         /// <summary>
         /// Builds a new HttpClient and Refit client on every call. True uses RequestHeadersHandler
         /// and false a plain HttpClientHandler.
         /// </summary>
         public T GetInstance(bool isUseRequestHeaderHandler = true)
         {
-            this.Instance =  new Lazy<T>(() => createClient(isUseRequestHeaderHandler == false ? new HttpClientHandler() : new RequestHeadersHandler())).Value;
-            return this.Instance;
+            return createClient(isUseRequestHeaderHandler == false ? new HttpClientHandler() : new RequestHeadersHandler());
         }
 
     }
