@@ -16,7 +16,7 @@ namespace CyraVex.ViewModel
     /// </summary>
     public class EnterCodeViewModel<T> : BaseViewModel
     {
-        private AuthorizationApiProvider _authorizationAPI => DependencyService.Container.Resolve<AuthorizationApiProvider>();
+        private AuthorizationApiProvider _authorizationApiProvider => DependencyService.Container.Resolve<AuthorizationApiProvider>();
         private GlobalService _globalService => DependencyService.Container.Resolve<GlobalService>();
         private string _confirmCode;
         public string ConfirmCode
@@ -53,23 +53,23 @@ namespace CyraVex.ViewModel
                     case CodeState.Mail:
                         // The as cast gives null if T is any other type, and setting the code
                         // would then throw.
-                        RegisterModel sendRegistryModel = _model as RegisterModel;
+                        RegisterModel registerModel = _model as RegisterModel;
                         // The code is written into the shared model, so the caller's instance
                         // changes too.
-                        sendRegistryModel.code = ConfirmCode;
+                        registerModel.code = ConfirmCode;
 
-                        var confirmResult = await _authorizationAPI.ConfirmSignUpAsync(sendRegistryModel);
+                        var confirmResult = await _authorizationApiProvider.ConfirmSignUpAsync(registerModel);
                         if (confirmResult.Success && confirmResult.Data.success)
                         {
                             LoginModel model = new LoginModel()
                             {
-                                email = sendRegistryModel.email,
-                                password = sendRegistryModel.password
+                                email = registerModel.email,
+                                password = registerModel.password
                             };
 
                             // After confirmation the user is signed in straight away with the same
                             // credentials.
-                            var authorizeResult = await _authorizationAPI.Authorize(model);
+                            var authorizeResult = await _authorizationApiProvider.Authorize(model);
                             if (authorizeResult.Success && authorizeResult.Data.success)
                             {
                                 _globalService.CurrentAuthModel = authorizeResult.Data;
@@ -101,7 +101,7 @@ namespace CyraVex.ViewModel
                         RecoveryPassRequestModel sendModel = _model as RecoveryPassRequestModel;
                         sendModel.code = ConfirmCode;
 
-                        var result = await _authorizationAPI.RecoveryPassMailConfirmAsync(sendModel);
+                        var result = await _authorizationApiProvider.RecoveryPassMailConfirmAsync(sendModel);
                         if (result.Success && result.Data.success)
                         {
                             await Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, () =>
@@ -118,7 +118,7 @@ namespace CyraVex.ViewModel
                         LoginModel loginModel = _model as LoginModel;
                         loginModel.code = ConfirmCode;
 
-                        var loginResult = await _authorizationAPI.ConfirmAuthorize(loginModel);
+                        var loginResult = await _authorizationApiProvider.ConfirmAuthorize(loginModel);
                         if (loginResult.Success && loginResult.Data.success)
                         {
                             _globalService.CurrentAuthModel = loginResult.Data;

@@ -16,7 +16,7 @@ namespace CyraVex.API.Providers
         /// holds at that moment.
         /// </summary>
         private ITokenStore _tokenStore => DependencyService.Container.Resolve<ITokenStore>();
-        private RefreshAuthorizationApiProvider _refreshAuthorizationAPI => DependencyService.Container.Resolve<RefreshAuthorizationApiProvider>();
+        private RefreshAuthorizationApiProvider _refreshAuthorizationApiProvider => DependencyService.Container.Resolve<RefreshAuthorizationApiProvider>();
 
         public async Task<string> GetTokenAsync()
         {
@@ -50,7 +50,7 @@ namespace CyraVex.API.Providers
         {
             string refreshToken = await _tokenStore.GetRefreshTokenAsync();
 
-            var result = await _refreshAuthorizationAPI.RefreshCurrentTokenAsync(refreshToken);
+            var result = await _refreshAuthorizationApiProvider.RefreshCurrentTokenAsync(refreshToken);
 
             if (result.Success)
             {
