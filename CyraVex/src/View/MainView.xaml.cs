@@ -144,24 +144,7 @@ public partial class MainView : Page
             Duration = TimeSpan.FromSeconds(1.5),
             FillBehavior = FillBehavior.HoldEnd,
         };
-        var visibilityToolbarItems = new DoubleAnimation
-        {
-            To = 1,
-            From = 0,
-            BeginTime = TimeSpan.FromSeconds(2),
-            Duration = TimeSpan.FromSeconds(1),
-            EasingFunction = new BackEase(),
-            FillBehavior = FillBehavior.HoldEnd
-        };
         var visibilityCurrentState = new DoubleAnimation
-        {
-            To = 0.5,
-            From = 0,
-            BeginTime = TimeSpan.FromSeconds(2),
-            Duration = TimeSpan.FromSeconds(1),
-            FillBehavior = FillBehavior.HoldEnd
-        };
-        var visibilityMYVPN = new DoubleAnimation
         {
             To = 0.5,
             From = 0,
@@ -246,9 +229,7 @@ public partial class MainView : Page
         Storyboard.SetTarget(visibilityTimeValue, ConnectTimeValue_txt);
         Storyboard.SetTargetProperty(moveImage, new PropertyPath("Margin"));
         Storyboard.SetTargetProperty(moveEllipseTop, new PropertyPath("Margin"));
-        Storyboard.SetTargetProperty(visibilityToolbarItems, new PropertyPath("Opacity"));
         Storyboard.SetTargetProperty(visibilityCurrentState, new PropertyPath("Opacity"));
-        Storyboard.SetTargetProperty(visibilityMYVPN, new PropertyPath("Opacity"));
         Storyboard.SetTargetProperty(visibilityConnectToVPN, new PropertyPath("Opacity"));
         Storyboard.SetTargetProperty(visibilityCurrentVersion, new PropertyPath("Opacity"));
         Storyboard.SetTargetProperty(visibilitySupportChat, new PropertyPath("Opacity"));
