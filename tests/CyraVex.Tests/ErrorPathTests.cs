@@ -9,7 +9,7 @@ using static CyraVex.Tests.StubApiFixture;
 namespace CyraVex.Tests;
 
 /// <summary>
-/// The failure mapping and the token refresh that every job rests on.
+/// The failure mapping and the token refresh that every feature rests on.
 /// </summary>
 [Collection("api")]
 public class ErrorPathTests(StubApiFixture api)

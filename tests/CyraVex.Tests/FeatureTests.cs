@@ -12,10 +12,10 @@ using static CyraVex.Tests.StubApiFixture;
 namespace CyraVex.Tests;
 
 /// <summary>
-/// One test a job, through the providers and services as DependencyService joins them.
+/// One test a feature, through the providers and services as DependencyService joins them.
 /// </summary>
 [Collection("api")]
-public class JobTests(StubApiFixture api)
+public class FeatureTests(StubApiFixture api)
 {
     private static AuthorizationApiProvider Auth => Resolve<AuthorizationApiProvider>();
     private static ApplicationApiProvider App => Resolve<ApplicationApiProvider>();
